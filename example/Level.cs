@@ -14,17 +14,14 @@ namespace Game.GameFlow.Example
         public readonly PlayerHeatBootstrap Heat = new() { name = "PlayerHeat" };
         public readonly GameFlowUI UI = new() { name = "GameFlowUI" };
         public readonly GameFlowBootstrap Flow = new() { name = "GameFlow" };
-        public readonly FlammableHeatSource[] Sources;
+        public readonly FlammableHeatSource[] Sources = { new() { name = "Source1" }, new() { name = "Source2" }, new() { name = "Source3" } };
         public readonly Slider HeatSlider = new();
         public readonly Text HeatLabel = new(), ProgressLabel = new(), StatusLabel = new(), ResultLabel = new();
         public readonly GameObject ResultPanel = new();
         public readonly Button RestartButton = new();
 
-        public Level(int sourceCount = 3)
+        public Level()
         {
-            Sources = new FlammableHeatSource[sourceCount];
-            for (int i = 0; i < sourceCount; i++) Sources[i] = new FlammableHeatSource { name = $"Source{i + 1}" };
-
             Set(Heat, "_maxHeat", 100f);
             Set(Heat, "_drainRate", 10f);
             Set(UI, "_heatSlider", HeatSlider);
